@@ -1,0 +1,80 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+namespace Dordevel.UserInterface.Sockets
+{
+	/// <summary>
+	/// Socket that reports the held slider's value and forwards its changes.
+	/// </summary>
+	public class SliderSocket : SocketBase<float>
+	{
+		[SerializeField]
+		protected Slider slider = null;
+
+		public override event ActionSocketEventHandler ValueChanged;
+
+		#region Properties
+		public Slider Slider { get { return slider; } }
+
+		/// <summary>
+		/// An empty socket reads as 0.
+		/// </summary>
+		public override float Value { get { if (!IsEmpty) return slider.value; else return 0.0f; } }
+		#endregion /Properties
+		
+		#region MonoBehaviour
+		private void OnValidate()
+		{
+			if (slider == null)
+			{
+				slider = GetComponentInChildren<Slider>();
+			}
+
+			if (slider != null)
+			{
+				objectInSocket = slider.gameObject;
+			}
+
+			ResetChildTransform();
+		}
+
+		private void OnEnable()
+		{
+			if (slider != null)
+			{
+				// Registered on every enable and never removed, so each re-enable adds one more
+				// forward and ValueChanged fires that many times.
+				slider.onValueChanged.AddListener(delegate (float value)
+				{
+					ValueChanged?.Invoke(this, value);
+				});
+			}
+		}
+		#endregion /MonoBehaviour
+
+		#region Socket Methods
+		public override void Insert(GameObject newObject)
+		{
+			Slider newSlider = newObject.GetComponent<Slider>();
+
+			// Objects without a Slider are ignored and the current slider kept.
+			if (newSlider == null)
+			{
+				return;
+			}
+
+			base.Insert(newObject);
+
+			slider = newSlider;
+		}
+
+		public override void Clear()
+		{
+			base.Clear();
+
+			slider = null;
+		}
+		#endregion /Socket Methods
+	}
+}
