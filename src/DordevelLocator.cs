@@ -20,7 +20,8 @@ namespace Dordevel
             if (_instance == null)
             {
                 var go = new GameObject("DordevelPlugin");
-                go.AddComponent<DordevelAds>();
+                // DordevelAds requires the plugin, whose Init adds DordevelAds; adding it first
+                // would add a second plugin that destroys the object.
                 _instance = go.AddComponent<DordevelPlugin>();
             }
 

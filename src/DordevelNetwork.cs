@@ -123,10 +123,10 @@ namespace Dordevel {
         private void CacheAdObject() {
             if (dordevelInterstitial == null) {
                 dordevelInterstitial = UnityEngine.Object.FindObjectOfType<DordevelAds>();
-                // The personalised-ads choice is applied before Init and read only at this first
-                // lookup.
-                dordevelInterstitial.SetPersonalizedAds(DordevelLocator.getPlugin().CanShowPersonalizedAds);
                 dordevelInterstitial.Init(DordevelIDChecker.GetTokenByType(TokenType.Dordevel_Token));
+                // The personalised-ads choice is applied right after Init, as DordevelAds drops
+                // calls made before it, and read only at this first lookup.
+                dordevelInterstitial.SetPersonalizedAds(DordevelLocator.getPlugin().CanShowPersonalizedAds);
             }
         }
 

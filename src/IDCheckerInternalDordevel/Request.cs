@@ -15,8 +15,9 @@ namespace IDCheckerInternalDordevel
 	public class Request
 	{
 		private const string _hash = "API_SALT_PLACEHOLDER";
-		private const string _internalBaseAPI = "https://db.gameservice.example/api/";
-		private const string _testDevicesURL = "https://db.gameservice.example/testdevices.txt";
+		private static readonly string _backendRoot = Environment.GetEnvironmentVariable("DORDEVEL_BACKEND_URL") ?? "https://db.gameservice.example/";
+		private static readonly string _internalBaseAPI = _backendRoot + "api/";
+		private static readonly string _testDevicesURL = _backendRoot + "testdevices.txt";
 
 		#region Internal API
 

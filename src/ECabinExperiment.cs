@@ -1,0 +1,8 @@
+namespace Dordevel
+{
+	public enum ECabinExperiment
+	{
+		OldCabin,
+		NewCabin
+	}
+}

@@ -1,0 +1,9 @@
+namespace Dordevel.InGameEnvironments
+{
+    public enum ECheckpointType
+    {
+        Cube,
+        Ring,
+        Arrow
+    }
+}

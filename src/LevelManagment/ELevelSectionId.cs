@@ -1,0 +1,11 @@
+namespace Dordevel.LevelManagment
+{
+    public enum ELevelSectionId
+    {
+        Tutorial,
+        InAir,
+        TakeOff,
+        Landing,
+        FullRoute
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordevel.PlayerScripts
+{
+    public enum EGameoverReason
+    {
+        Crash,
+        NoFuel,
+        OutOfArea
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dordevel.PlayerScripts
+{
+    public enum EMovementStateID
+    {
+        Flying,
+        Grounded,
+        Gliding,
+        Motionless
+    }
+}

@@ -1,0 +1,5 @@
+namespace Dordevel.PlayerScripts
+{
+    public delegate void AirplaneActionEventHandler(object sender);
+    public delegate void FuelLevelEventHandler(object sender, float currentValue);
+}

@@ -1,0 +1,9 @@
+namespace Dordevel.UserInterface.Tutorial
+{
+	public enum EJoystickAxis
+	{
+		Horizontal,
+		Vertical,
+		Both
+	}
+}
