@@ -81,7 +81,9 @@ namespace Dordevel.UserInterface.Tutorial
                 if (Input.touchCount > 0 || Input.GetMouseButtonDown(0))
                 {
                     // This fires both this page's own handler and the controller's handler, which
-                    // hides the page.
+                    // hides the page. Marked done first, because the controller's handler can run
+                    // first and would show this page again as the next undone one.
+                    isDone = true;
                     TutorialDone?.Invoke(this);
                 }
             }
@@ -95,6 +97,7 @@ namespace Dordevel.UserInterface.Tutorial
 
         private void SuccessConditionJoystickSuccessedEventHandler(object sender)
         {
+            isDone = true;
             TutorialDone?.Invoke(this);
         }
 
