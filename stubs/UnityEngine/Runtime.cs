@@ -242,7 +242,7 @@ namespace UnityEngine.SceneManagement
             else pending = sceneBuildIndex;
         }
 
-        internal static void ProcessPendingLoad()
+        internal static void ProcessPendingLoad(bool notify = true)
         {
             if (pending < 0) return;
             int index = pending;
@@ -254,6 +254,7 @@ namespace UnityEngine.SceneManagement
             try { scenes[index].build(); }
             finally { World.building = false; }
             World.ActivatePending();
+            if (!notify) return;
             foreach (Behaviour b in World.LiveBehaviours().ToList())
                 if (b.awoken && !b.destroyed) World.Send(b, "OnLevelWasLoaded", new object[] { index }, false);
         }
