@@ -89,7 +89,9 @@ public static class Program
         engineToggle = Socket<ToggleSocket>(cabin, "EngineToggle").AddComponent<Toggle>();
         var chassisToggle = Socket<ToggleSocket>(cabin, "ChassisToggle").AddComponent<Toggle>();
         chassisToggle.isOn = true;
-        Socket<BoardComputerSocket>(cabin, "BoardComputer").AddComponent<BoardComputer>();
+        var boardComputer = Socket<BoardComputerSocket>(cabin, "BoardComputer");
+        boardComputer.AddComponent<Text>();
+        boardComputer.AddComponent<BoardComputer>();
         var cabinScript = cabin.AddComponent<AirplaneCabin>();
         foreach (var (field, socket) in new (string, Component)[] {
             ("joystickSocketRight", joystick.transform.parent.GetComponent<JoystickSocket>()),
