@@ -175,8 +175,6 @@ namespace UnityEngine
                 else World.Deactivate(this, false);
             }
         }
-
-        public bool isActiveAndEnabled => enabledFlag && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
