@@ -98,14 +98,17 @@ namespace UnityEngine
                 rb.force = rb.deltaVelocity = Vector3.zero;
             }
 
-            var boxes = World.objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BoxCollider>()).Where(b => b.enabled).ToList();
+            // Each box's body is looked up once per step, not once per pair; bounds are read per pair,
+            // since a push-out moves a body.
+            var boxes = World.objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<BoxCollider>()).Where(b => b.enabled)
+                .Select(b => (box: b, body: b.attachedRigidbody)).ToList();
             var nowTriggers = new HashSet<(Collider, Collider)>();
             var nowCollisions = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
-                    BoxCollider a = boxes[i], b = boxes[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    var (a, ra) = boxes[i];
+                    var (b, rb) = boxes[j];
                     if (ra == null && rb == null || ra != null && ra == rb) continue;
                     var (amin, amax) = a.Bounds();
                     var (bmin, bmax) = b.Bounds();
