@@ -250,10 +250,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in World.objects.ToList())
                 if (go.transform.parent == null && !go.keptOnLoad) World.DestroyNow(go);
             active = index;
-            World.building = true;
-            try { scenes[index].build(); }
-            finally { World.building = false; }
-            World.ActivatePending();
+            EngineHost.Build(scenes[index].build);
             if (!notify) return;
             foreach (Behaviour b in World.LiveBehaviours().ToList())
                 if (b.awoken && !b.destroyed) World.Send(b, "OnLevelWasLoaded", new object[] { index }, false);

@@ -58,7 +58,7 @@ namespace UnityEngine
         internal static void Deactivate(Component c, bool stopCoroutines)
         {
             if (!(c is Behaviour b)) return;
-            if (stopCoroutines) foreach (Coroutine co in coroutines.Where(x => x.owner == c)) co.done = true;
+            if (stopCoroutines && c is MonoBehaviour mb) mb.StopAllCoroutines();
             if (!b.enabledActive) return;
             b.enabledActive = false;
             Send(b, "OnDisable", new object[0], false);
