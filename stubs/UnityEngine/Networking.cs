@@ -53,6 +53,7 @@ namespace UnityEngine.Networking
         private UnityWebRequest(HttpMethod method, string url, HttpContent content)
         {
             request = new HttpRequestMessage(method, url) { Content = content };
+            request.Headers.ConnectionClose = true;
         }
 
         public bool isDone => done;
