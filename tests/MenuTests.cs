@@ -47,7 +47,7 @@ public class MenuTests : EngineTest
         Assert.Equal("mainPanel", Shown());
 
         topbar.UpdateScoreValue("120");
-        Assert.Equal("120", topbar.GetComponentInChildren<Text>().text);
+        Assert.Equal("0120", topbar.GetComponentInChildren<Text>().text);
     }
 
     [Fact]

@@ -105,7 +105,8 @@ public class WorldTests : EngineTest
     public void PoolGrowsByOneWhenAllAreInUse()
     {
         ObjectPool pool = Pool(2);
-        Transform container = GameObject.Find("Container").transform;
+        // With no container set, the pool holds its instances itself.
+        Assert.Equal(2, pool.transform.childCount);
 
         var taken = new[] { pool.GetNewGameObject(), pool.GetNewGameObject(), pool.GetNewGameObject() };
         Assert.Equal(3, taken.Distinct().Count());
@@ -115,7 +116,7 @@ public class WorldTests : EngineTest
             pool.HideGameObject(item);
         }
 
-        Assert.Equal(3, container.childCount);
+        Assert.Equal(3, pool.transform.childCount);
     }
 
     [Fact]
@@ -202,7 +203,6 @@ public class WorldTests : EngineTest
             pool = new GameObject("Pool", typeof(ObjectPool)).GetComponent<ObjectPool>();
             EngineHost.SetField(pool, "prefabGameObject", prefab);
             EngineHost.SetField(pool, "poolSize", aSize);
-            EngineHost.SetField(pool, "containerTransform", new GameObject("Container").transform);
         });
         return pool;
     }

@@ -26,14 +26,12 @@ namespace Dordevel.Utility
 
         private void Awake()
         {
-            Init();
-
-            // Init runs before this fallback, so the first pool is parented to an empty container
-            // field, which leaves the instances at the scene root.
             if (containerTransform == null)
             {
                 containerTransform = transform;
             }
+
+            Init();
         }
 
         #endregion

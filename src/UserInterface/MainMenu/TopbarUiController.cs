@@ -37,8 +37,7 @@ namespace Dordevel.UserInterface.MainMenu
 				return;
 			}
 
-			// Format "0000" only pads numbers; aValue is a string here, so it is shown unchanged.
-			scoreValueText.text = string.Format("{0:0000}", aValue);
+			scoreValueText.text = aValue.PadLeft(4, '0');
 		}
 	}
 }
