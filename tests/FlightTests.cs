@@ -141,13 +141,44 @@ public class FlightTests : EngineTest
         Assert.Equal(EMovementStateID.Gliding, l.Pawn.CurrentMovementState.StateId);
     }
 
+    [Fact]
+    public void PlaneOutOfFuelInTheAirGlidesDownToMotionless()
+    {
+        // The glide carries it past the runway, onto a field.
+        var l = Level.Build(cabin: true, more: x =>
+        {
+            var field = new GameObject("Field").AddComponent<BoxCollider>();
+            field.size = new Vector3(40, 20, 40000);
+            field.transform.position = new Vector3(0, -10, 23900);
+        });
+        l.Engine.isOn = true;
+        l.Thrust.value = 1;
+        EngineHost.RunSeconds(3);
+        l.Stick.handle.anchoredPosition = new Vector2(0, -50);
+        EngineHost.RunSeconds(1);
+        l.Stick.handle.anchoredPosition = Vector2.zero;
+        // Out of fuel with the engine still on; the thrust slider pulled down lets it sink.
+        EngineHost.SetField(l.Pawn.GetComponent<FuelLevel>(), "currentLevel", 0.01f);
+        l.Thrust.value = 0;
+        var states = new List<EMovementStateID> { l.Pawn.CurrentMovementState.StateId };
+        for (int i = 0; i < 3000 && states[^1] != EMovementStateID.Motionless; i++)
+        {
+            EngineHost.Step();
+            if (l.Pawn.CurrentMovementState.StateId != states[^1])
+            {
+                states.Add(l.Pawn.CurrentMovementState.StateId);
+            }
+        }
+        Assert.Equal(new[] { EMovementStateID.Flying, EMovementStateID.Gliding, EMovementStateID.Grounded, EMovementStateID.Motionless }, states);
+    }
+
     private const int Broken = 1, NoFuel = 2, Ground = 4;
 
     [Theory]
     [InlineData(EMovementStateID.Grounded, true, 0.8f, 0, EMovementStateID.Flying)]
     [InlineData(EMovementStateID.Grounded, true, 0.79f, 0, EMovementStateID.Grounded)]
     [InlineData(EMovementStateID.Grounded, false, 0f, Broken, EMovementStateID.Motionless)]
-    [InlineData(EMovementStateID.Grounded, false, 0f, NoFuel, EMovementStateID.Motionless)]
+    [InlineData(EMovementStateID.Grounded, true, 1f, NoFuel, EMovementStateID.Motionless)]
     [InlineData(EMovementStateID.Flying, true, 1f, 0, EMovementStateID.Flying)]
     [InlineData(EMovementStateID.Flying, false, 1f, 0, EMovementStateID.Gliding)]
     [InlineData(EMovementStateID.Flying, true, 0.79f, 0, EMovementStateID.Gliding)]
@@ -247,7 +278,7 @@ public class FlightTests : EngineTest
         l.Pawn.EngineIsEnabled = true;
         EngineHost.RunSeconds(0.3f);
         Assert.Equal(0.7f, fuel.FuelLevelInPercentage, 3);
-        Assert.Same(sprites[7], gauge.sprite);
+        Assert.Same(sprites[6], gauge.sprite);
         EngineHost.RunSeconds(1);
         Assert.True(l.Pawn.HasNoFuel);
         Assert.Same(sprites[0], gauge.sprite);

@@ -33,7 +33,7 @@ namespace Dordevel.PlayerScripts
                 context.ChangeMovementState(EMovementStateID.Grounded);
             }
             
-            if (context.EngineIsEnabled && context.ThrustersPower >= minThrustValueToStartClimbing)
+            if (context.EngineIsEnabled && !context.HasNoFuel && context.ThrustersPower >= minThrustValueToStartClimbing)
             {
                 context.ChangeMovementState(EMovementStateID.Flying);
             }

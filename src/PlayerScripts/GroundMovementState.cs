@@ -27,14 +27,11 @@ namespace Dordevel.PlayerScripts
         {
             base.Reason();
             
-            // Flying is checked next, so with the engine on and enough power a broken or empty
-            // plane still ends in Flying.
             if (context.HasNoFuel || context.IsBroken)
             {
                 context.ChangeMovementState(EMovementStateID.Motionless);
             }
-
-            if (context.EngineIsEnabled && context.ThrustersPower >= minThrustValueToStartClimbing)
+            else if (context.EngineIsEnabled && context.ThrustersPower >= minThrustValueToStartClimbing)
             {
                 context.ChangeMovementState(EMovementStateID.Flying);
             }

@@ -48,10 +48,9 @@ namespace Dordevel.UserInterface.Sensors
 
 		private void UpdateFuelLevelImage(object sender, float currentValue)
 		{
-			// Percentage is taken as 0..1: with 10 sprites, 0.46 gives index 5 (60%).
-			imageIndex = Mathf.RoundToInt(fuelLevel.FuelLevelInPercentage * levelSprites.Length);
-			// Clamp keeps 1.0 from indexing past the end and maps an empty tank to the first
-			// sprite.
+			// Percentage is taken as 0..1: with 10 sprites, 0.46 gives index 4 (50%).
+			imageIndex = Mathf.RoundToInt(fuelLevel.FuelLevelInPercentage * levelSprites.Length) - 1;
+			// Clamp maps an empty tank to the first sprite.
 			imageIndex = Mathf.Clamp(imageIndex, 0, levelSprites.Length - 1);
 
 			if (fuelIndicator != null)
