@@ -23,35 +23,68 @@ public class TutorialTests : EngineTest
             engine = Cabin();
             tutorial = new GameObject("Tutorial", typeof(RectTransform), typeof(TutorialUiController)).GetComponent<TutorialUiController>();
             Page(tutorial, "Welcome", "txtTutorial001");
-            Page(tutorial, "Engine", "txtTutorial002", typeof(TutorialSuccessConditionToggle));
+            EngineHost.SetField(Page(tutorial, "Engine", "txtTutorial002", typeof(TutorialSuccessConditionToggle)).GetComponent<TutorialSuccessConditionToggle>(), "targetValue", true);
             Page(tutorial, "Fly", "txtTutorial005");
             EngineHost.SetField(tutorial, "beginTutorialOnAwake", true);
             EngineHost.CallEditorMessage(tutorial, "OnValidate");
         });
         Text board = GameObject.Find("BoardComputer").GetComponent<Text>();
-        string Shown() => string.Join(",", tutorial.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
         EngineHost.Step();
-        Assert.Equal("Welcome", Shown());
+        Assert.Equal("Welcome", Shown(tutorial));
         Assert.Equal("Switch the engine on with the toggle.", board.text);
 
         EngineHost.Touch();
         EngineHost.Step();
-        Assert.Equal("Engine", Shown());
+        Assert.Equal("Engine", Shown(tutorial));
         Assert.Equal("Push the thrust slider up to gain power.", board.text);
         EngineHost.Touch();
         EngineHost.Step();
-        Assert.Equal("Engine", Shown());
+        Assert.Equal("Engine", Shown(tutorial));
 
         engine.isOn = true;
         EngineHost.Step();
-        Assert.Equal("Fly", Shown());
+        Assert.Equal("Fly", Shown(tutorial));
         EngineHost.Click();
         EngineHost.Step();
-        Assert.Equal("", Shown());
+        Assert.Equal("", Shown(tutorial));
         Assert.True(tutorial.TutorialIsDone);
         Assert.Equal(3, Count("tutorial_page_opened"));
         Assert.Equal(3, Count("tutorial_page_completed"));
         Assert.Equal(1, Count("tutorial_completed"));
+    }
+
+    [Fact]
+    public void TouchHeldOverSeveralFramesClosesOneTapPage()
+    {
+        TutorialUiController tutorial = null;
+        EngineHost.Build(() =>
+        {
+            tutorial = new GameObject("Tutorial", typeof(RectTransform), typeof(TutorialUiController)).GetComponent<TutorialUiController>();
+            Page(tutorial, "Welcome", "txtTutorial001");
+            Page(tutorial, "Fly", "txtTutorial005");
+            EngineHost.SetField(tutorial, "beginTutorialOnAwake", true);
+            EngineHost.CallEditorMessage(tutorial, "OnValidate");
+        });
+        EngineHost.Step();
+        EngineHost.Touch(3);
+        EngineHost.Step(3);
+        Assert.Equal("Fly", Shown(tutorial));
+    }
+
+    [Fact]
+    public void TogglePageThatAsksForOffPassesOnlyWhenOff()
+    {
+        Toggle toggle = null;
+        TutorialSuccessConditionToggle condition = null;
+        EngineHost.Build(() =>
+        {
+            toggle = Control<Toggle>("Toggle");
+            toggle.targetGraphic = toggle.gameObject.AddComponent<Image>();
+            condition = new GameObject("Condition", typeof(RectTransform), typeof(TutorialSuccessConditionToggle)).GetComponent<TutorialSuccessConditionToggle>();
+            EngineHost.SetField(condition, "targetToggle", toggle);
+        });
+
+        Assert.Equal(new[] { false, true }, Passes(condition, () => toggle.isOn = true, () => toggle.isOn = false));
     }
 
     [Theory]
@@ -130,12 +163,15 @@ public class TutorialTests : EngineTest
         return condition;
     }
 
-    private static void Page(Component aTutorial, string aName, string aTextId, params Type[] aCondition)
+    private static string Shown(Component aTutorial) => string.Join(",", aTutorial.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+
+    private static GameObject Page(Component aTutorial, string aName, string aTextId, params Type[] aCondition)
     {
         var page = new GameObject(aName, aCondition.Prepend(typeof(RectTransform)).Append(typeof(TutorialUiPage)).ToArray());
         page.transform.SetParent(aTutorial.transform, false);
         EngineHost.SetField(page.GetComponent<TutorialUiPage>(), "tutorialTextId", aTextId);
         EngineHost.CallEditorMessage(page.GetComponent<TutorialUiPage>(), "OnValidate");
+        return page;
     }
 
     /// <summary>A cabin with the engine toggle and the board computer; returns the toggle.</summary>

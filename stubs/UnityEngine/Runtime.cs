@@ -58,18 +58,33 @@ namespace UnityEngine
         }
     }
 
+    public enum TouchPhase
+    {
+        Began,
+        Stationary
+    }
+
+    public struct Touch
+    {
+        public TouchPhase phase { get; internal set; }
+    }
+
+    /// <summary>One finger at most: down for a number of frames, in phase Began in the first.</summary>
     public static class Input
     {
-        internal static int queuedTouches, queuedClicks;
-        private static int touches, clicks;
-        public static int touchCount => touches;
+        internal static int queuedTouchFrames, touchFramesLeft, queuedClicks;
+        private static int clicks;
+        private static TouchPhase phase;
+        public static int touchCount => touchFramesLeft > 0 ? 1 : 0;
+        public static Touch GetTouch(int index) => new Touch { phase = phase };
         public static bool GetMouseButtonDown(int button) => button == 0 && clicks > 0;
 
         internal static void BeginFrame()
         {
-            touches = queuedTouches;
+            phase = queuedTouchFrames > 0 ? TouchPhase.Began : TouchPhase.Stationary;
+            touchFramesLeft = queuedTouchFrames > 0 ? queuedTouchFrames : touchFramesLeft - 1;
             clicks = queuedClicks;
-            queuedTouches = queuedClicks = 0;
+            queuedTouchFrames = queuedClicks = 0;
         }
     }
 

@@ -102,8 +102,7 @@ namespace Dordevel.UserInterface.Tutorial
 		#region Condition Methods
 		protected override bool CheckConditions()
 		{
-			// Passes only when the toggle is on; targetValue is not consulted.
-			return targetToggle.isOn;
+			return targetToggle.isOn == targetValue;
 		}
 		#endregion /Condition Methods
 

@@ -76,9 +76,7 @@ namespace Dordevel.UserInterface.Tutorial
         {
             if (anyClickToSuccess)
             {
-                // touchCount is checked every frame, so a held touch closes the page on the first
-                // frame it is shown.
-                if (Input.touchCount > 0 || Input.GetMouseButtonDown(0))
+                if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
                 {
                     // This fires both this page's own handler and the controller's handler, which
                     // hides the page. Marked done first, because the controller's handler can run
