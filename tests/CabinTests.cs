@@ -32,6 +32,20 @@ public class CabinTests : EngineTest
         Assert.Equal("", cabin.BoardComputer.GetComponent<Text>().text);
     }
 
+    [Fact]
+    public void CabinShownAgainRaisesEachChangeOnce()
+    {
+        var l = Level.Build(cabin: true);
+        int changes = 0;
+        l.Thrust.transform.parent.GetComponent<SliderSocket>().ValueChanged += (sender, value) => changes++;
+        l.Engine.transform.parent.GetComponent<ToggleSocket>().ValueChanged += (sender, value) => changes++;
+        AirplaneCabin.Instance.gameObject.SetActive(false);
+        AirplaneCabin.Instance.gameObject.SetActive(true);
+        l.Thrust.value = 0.5f;
+        l.Engine.isOn = true;
+        Assert.Equal(2, changes);
+    }
+
     [Theory]
     [InlineData(typeof(JoystickSocket), typeof(Joystick))]
     [InlineData(typeof(SliderSocket), typeof(Slider))]

@@ -43,13 +43,15 @@ namespace Dordevel.UserInterface.Sockets
 		{
 			if (slider != null)
 			{
-				// Registered on every enable and never removed, so each re-enable adds one more
-				// forward and ValueChanged fires that many times.
-				slider.onValueChanged.AddListener(delegate (float value)
-				{
-					ValueChanged?.Invoke(this, value);
-				});
+				// Removed first, so the control forwards once however often the socket is enabled.
+				slider.onValueChanged.RemoveListener(ForwardValueChanged);
+				slider.onValueChanged.AddListener(ForwardValueChanged);
 			}
+		}
+
+		private void ForwardValueChanged(float value)
+		{
+			ValueChanged?.Invoke(this, value);
 		}
 		#endregion /MonoBehaviour
 

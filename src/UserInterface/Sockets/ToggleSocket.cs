@@ -43,13 +43,15 @@ namespace Dordevel.UserInterface.Sockets
 		{
 			if (toggle != null)
 			{
-				// Added on each enable and never removed; repeated enables multiply ValueChanged
-				// calls.
-				toggle.onValueChanged.AddListener(delegate (bool value)
-				{
-					ValueChanged?.Invoke(this, value);
-				});
+				// Removed first, so the control forwards once however often the socket is enabled.
+				toggle.onValueChanged.RemoveListener(ForwardValueChanged);
+				toggle.onValueChanged.AddListener(ForwardValueChanged);
 			}
+		}
+
+		private void ForwardValueChanged(bool value)
+		{
+			ValueChanged?.Invoke(this, value);
 		}
 		#endregion /MonoBehaviour
 
