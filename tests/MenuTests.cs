@@ -61,22 +61,7 @@ public class MenuTests : EngineTest
         EngineHost.RegisterScenes(("Menu", () =>
         {
             new GameObject("GameInstance", typeof(AcceptAnalytics), typeof(PlayerProfile), typeof(GameState));
-            var prefab = Tile();
-            prefab.SetActive(false);
-            var view = new GameObject("Levels", typeof(RectTransform), typeof(LevelSelectionScrollView));
-            var scroll = view.GetComponent<ScrollRect>();
-            scroll.viewport = (RectTransform)new GameObject("Viewport", typeof(RectTransform)).transform;
-            scroll.viewport.SetParent(view.transform);
-            scroll.content = (RectTransform)new GameObject("Content", typeof(RectTransform)).transform;
-            scroll.content.SetParent(scroll.viewport);
-            var pool = view.GetComponent<Dordevel.Utility.ObjectPool>();
-            EngineHost.SetField(pool, "prefabGameObject", prefab);
-            EngineHost.SetField(pool, "poolSize", 2);
-            EngineHost.SetField(pool, "containerTransform", new GameObject("Pool").transform);
-            var script = view.GetComponent<LevelSelectionScrollView>();
-            EngineHost.SetField(script, "sectionId", ELevelSectionId.InAir);
-            EngineHost.SetField(script, "levelsManager", catalogue);
-            EngineHost.CallEditorMessage(script, "OnValidate");
+            LevelList(catalogue);
         }), ("Level2", () => { }));
         EngineHost.LoadFirstScene();
         // Pooled tiles in different places show which one the list scrolls to.
@@ -95,6 +80,17 @@ public class MenuTests : EngineTest
         EngineHost.Step();
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
         Assert.Equal(2, GameState.Instance.CurrentLevelParameters.ID);
+    }
+
+    [Fact]
+    public void LevelSelectionListsEveryTileWithoutAPlayerProfile()
+    {
+        var catalogue = ScriptableObject.CreateInstance<LevelManagerScriptableObject>();
+        catalogue.GetLevelParameters(ELevelSectionId.InAir).AddRange(new[] { Level(2, 3), Level(1, 0) });
+        EngineHost.Build(() => LevelList(catalogue));
+        EngineHost.Step();
+        Transform content = GameObject.Find("Content").transform;
+        Assert.Equal(new[] { 1, 2 }, content.Cast<Transform>().Select(t => t.GetComponent<LevelSelectionItem>().ID));
     }
 
     [Theory]
@@ -127,6 +123,27 @@ public class MenuTests : EngineTest
         EngineHost.SetField(level, "scenePath", "Level" + id);
         EngineHost.SetField(level, "starsToOpen", starsToOpen);
         return level;
+    }
+
+    /// <summary>The InAir level list as its scene lays it out: a scroll view with a pool of two tiles.</summary>
+    private static void LevelList(LevelManagerScriptableObject catalogue)
+    {
+        var prefab = Tile();
+        prefab.SetActive(false);
+        var view = new GameObject("Levels", typeof(RectTransform), typeof(LevelSelectionScrollView));
+        var scroll = view.GetComponent<ScrollRect>();
+        scroll.viewport = (RectTransform)new GameObject("Viewport", typeof(RectTransform)).transform;
+        scroll.viewport.SetParent(view.transform);
+        scroll.content = (RectTransform)new GameObject("Content", typeof(RectTransform)).transform;
+        scroll.content.SetParent(scroll.viewport);
+        var pool = view.GetComponent<Dordevel.Utility.ObjectPool>();
+        EngineHost.SetField(pool, "prefabGameObject", prefab);
+        EngineHost.SetField(pool, "poolSize", 2);
+        EngineHost.SetField(pool, "containerTransform", new GameObject("Pool").transform);
+        var script = view.GetComponent<LevelSelectionScrollView>();
+        EngineHost.SetField(script, "sectionId", ELevelSectionId.InAir);
+        EngineHost.SetField(script, "levelsManager", catalogue);
+        EngineHost.CallEditorMessage(script, "OnValidate");
     }
 
     /// <summary>A level tile as its prefab is laid out, its references set in the inspector.</summary>

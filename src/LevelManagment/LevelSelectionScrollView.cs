@@ -85,7 +85,7 @@ namespace Dordevel.LevelManagment
                 }
 
                 //проверяем для того, что бы сместить позицию ScrollRect к самому первому неоткрытому уровню
-                if (!isScrollRectSet && !Singleton<PlayerProfile>.Instance.LevelProgress.WasLevelCompleted(levelParameters.ID))
+                if (!isScrollRectSet && Singleton<PlayerProfile>.Instance?.LevelProgress.WasLevelCompleted(levelParameters.ID) != true)
                 {
                     isScrollRectSet = true;
                     // A tile without LevelSelectionItem throws here.
