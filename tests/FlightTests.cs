@@ -172,6 +172,23 @@ public class FlightTests : EngineTest
         Assert.Equal(new[] { EMovementStateID.Flying, EMovementStateID.Gliding, EMovementStateID.Grounded, EMovementStateID.Motionless }, states);
     }
 
+    [Fact]
+    public void GlidingWithTheEngineOnHoldsTheSpeedOfItsThrust()
+    {
+        var pawn = Make<AirplanePawn>("Airplane");
+        pawn.transform.position = new Vector3(0, 500, 0);
+        pawn.ChangeMovementState(EMovementStateID.Gliding);
+        pawn.EngineIsEnabled = true;
+        pawn.ThrustersPower = 0.5f;
+        for (int i = 0; i < 50; i++)
+        {
+            pawn.CurrentMovementState.Move(0.5f);
+            EngineHost.Step();
+        }
+        Assert.Equal(EMovementStateID.Gliding, pawn.CurrentMovementState.StateId);
+        Assert.Equal(0.5f, pawn.GetComponent<Rigidbody>().velocity.z, 3);
+    }
+
     private const int Broken = 1, NoFuel = 2, Ground = 4;
 
     [Theory]

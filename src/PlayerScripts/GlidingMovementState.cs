@@ -56,7 +56,8 @@ namespace Dordevel.PlayerScripts
             if (context.EngineIsEnabled)
             {
                 forwardForceVector = context.transform.forward * maxSpeed * context.ThrustersPower;
-                rigidbody.AddForce(forwardForceVector, ForceMode.VelocityChange);
+                // Only the gap to that speed along the nose is added, so the speed holds there.
+                rigidbody.AddForce(forwardForceVector - context.transform.forward * Vector3.Dot(rigidbody.velocity, context.transform.forward), ForceMode.VelocityChange);
             }
             
             // Lift scales with thrust power; at 0.5 only half of gravity is cancelled, so the
