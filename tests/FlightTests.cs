@@ -270,6 +270,24 @@ public class FlightTests : EngineTest
     }
 
     [Fact]
+    public void DetachedPartThatHitsAgainKeepsItsRigidbody()
+    {
+        GameObject part = null;
+        EngineHost.Build(() =>
+        {
+            Level.Runway();
+            part = new GameObject("Chassis", typeof(BoxCollider), typeof(Rigidbody), typeof(HitBoxDetection)) { tag = "Chassis" };
+            part.transform.position = new Vector3(0, 2, 0);
+            EngineHost.SetField(part.GetComponent<HitBoxDetection>(), "detectCollisionsWithTag", "Chassis");
+        });
+        part.GetComponent<Rigidbody>().useGravity = false;
+        part.GetComponent<Rigidbody>().velocity = new Vector3(0, -5, 0);
+        EngineHost.RunSeconds(1);
+        Assert.True(part.GetComponent<Rigidbody>().useGravity);
+        Assert.Single(part.GetComponents<Rigidbody>());
+    }
+
+    [Fact]
     public void FuelDrainsWhileEngineRunsAndRunsOutOnce()
     {
         int events = 0;

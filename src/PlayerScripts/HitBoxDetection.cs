@@ -37,9 +37,14 @@ namespace Dordevel.PlayerScripts
 
             //release chassis
             childEquipment.transform.SetParent(null);
-            // The detached part gets its own Rigidbody so it falls apart from the plane; each such
-            // hit adds one more.
-            childEquipment.AddComponent<Rigidbody>().useGravity = true;
+            // The detached part gets its own Rigidbody so it falls apart from the plane; a part
+            // that hits again keeps the one it has.
+            Rigidbody partRigidbody = childEquipment.GetComponent<Rigidbody>();
+            if (partRigidbody == null)
+            {
+                partRigidbody = childEquipment.AddComponent<Rigidbody>();
+            }
+            partRigidbody.useGravity = true;
 
             //notify parent about collision 
             CollisionEnterEvent?.Invoke(this);
