@@ -46,6 +46,31 @@ public class CabinTests : EngineTest
         Assert.Equal(2, changes);
     }
 
+    [Fact]
+    public void ControlInsertedIntoAShownSocketForwardsItsChangesAndAClearedSocketReadsEmpty()
+    {
+        var l = Level.Build(cabin: true);
+        var sliders = l.Thrust.transform.parent.GetComponent<SliderSocket>();
+        var toggles = l.Engine.transform.parent.GetComponent<ToggleSocket>();
+        int changes = 0;
+        sliders.ValueChanged += (sender, value) => changes++;
+        toggles.ValueChanged += (sender, value) => changes++;
+        var slider = new GameObject("NewSlider", typeof(RectTransform), typeof(Slider)).GetComponent<Slider>();
+        var toggle = new GameObject("NewToggle", typeof(RectTransform), typeof(Toggle)).GetComponent<Toggle>();
+        sliders.Insert(slider.gameObject);
+        toggles.Insert(toggle.gameObject);
+        slider.value = 0.5f;
+        toggle.isOn = true;
+        Assert.Equal(2, changes);
+        // The replaced controls, still there until the frame ends, forward nothing.
+        l.Thrust.value = 0.5f;
+        l.Engine.isOn = true;
+        Assert.Equal(2, changes);
+        toggles.Clear();
+        Assert.True(toggles.IsEmpty);
+        Assert.False(toggles.Value);
+    }
+
     [Theory]
     [InlineData(typeof(JoystickSocket), typeof(Joystick))]
     [InlineData(typeof(SliderSocket), typeof(Slider))]

@@ -69,10 +69,16 @@ namespace Dordevel.UserInterface.Sockets
 			base.Insert(newObject);
 
 			slider = newSlider;
+			slider.onValueChanged.AddListener(ForwardValueChanged);
 		}
 
 		public override void Clear()
 		{
+			if (slider != null)
+			{
+				slider.onValueChanged.RemoveListener(ForwardValueChanged);
+			}
+
 			base.Clear();
 
 			slider = null;

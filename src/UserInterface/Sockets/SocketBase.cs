@@ -52,6 +52,7 @@ namespace Dordevel.UserInterface.Sockets
 			if(!IsEmpty)
 			{
 				Destroy(objectInSocket);
+				objectInSocket = null;
 			}
 		}
 		#endregion /Socket Methods

@@ -69,10 +69,16 @@ namespace Dordevel.UserInterface.Sockets
 			base.Insert(newObject);
 
 			toggle = newToggle;
+			toggle.onValueChanged.AddListener(ForwardValueChanged);
 		}
 
 		public override void Clear()
 		{
+			if (toggle != null)
+			{
+				toggle.onValueChanged.RemoveListener(ForwardValueChanged);
+			}
+
 			base.Clear();
 
 			toggle = null;
