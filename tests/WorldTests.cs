@@ -25,8 +25,8 @@ public class WorldTests : EngineTest
             var screen = new GameObject("WhiteScreen", typeof(Image), typeof(WhiteScreenUiController));
             white = new GameObject("White", typeof(Image)).GetComponent<Image>();
             white.transform.SetParent(screen.transform);
-            EngineHost.SetField(screen.GetComponent<WhiteScreenUiController>(), "mainImage", screen.GetComponent<Image>());
-            EngineHost.SetField(screen.GetComponent<WhiteScreenUiController>(), "whiteScreenImage", white);
+            // The inspector fills both images: its own, and the white one below it.
+            EngineHost.CallEditorMessage(screen.GetComponent<WhiteScreenUiController>(), "OnValidate");
             plane.AddComponent<AirplanePawn>();
             EngineHost.SetField(plane.GetComponent<AirplanePawn>(), "currentMovementStateId", EMovementStateID.Grounded);
             var checkpoints = new GameObject("Checkpoints", typeof(CheckpointManager));

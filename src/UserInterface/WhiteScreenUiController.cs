@@ -1,6 +1,7 @@
 namespace Dordevel.UserInterface
 {
     using System.Collections;
+    using System.Linq;
     using UnityEngine;
     using UnityEngine.UI;
     using Dordevel.InGameEnvironments;
@@ -61,7 +62,8 @@ namespace Dordevel.UserInterface
 
             if (whiteScreenImage == null)
             {
-                whiteScreenImage = GetComponentInChildren<Image>();
+                // Its own image is the main one, so the white one is looked for below it.
+                whiteScreenImage = GetComponentsInChildren<Image>().FirstOrDefault(x => x.gameObject != gameObject);
             }
         }
 
