@@ -147,6 +147,7 @@ namespace Dordevel {
             button.Texture.SetPixels(0, button.Texture.height - logo.height, logo.width, logo.height, logo.GetPixels());
             // Apply uploads the changed pixels to the GPU; without it the stamp would not show.
             button.Texture.Apply();
+            UnityEngine.Object.Destroy(logo);
             // Stored only after stamping, so IsNativeLoaded never reports an ad whose logo is
             // still missing.
             this.button = button;

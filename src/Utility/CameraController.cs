@@ -48,9 +48,9 @@ namespace Dordevel.Utility
 
             // Example: target at (0,0,0) facing +Z with offsets 10 and -8 gives (0,10,-8).
             targetPosition = targetTransform.position + Vector3.up * upwardOffset + targetTransform.forward * forwardOffset;
-            // Uses the fixed timestep, not frame time, so the easing does not scale with frame
-            // rate; a factor above 1 overshoots because the lerp is unclamped.
-            transform.position = Vector3.LerpUnclamped(transform.position, targetPosition, Time.fixedDeltaTime * movingSpeed);
+            // Uses the frame time, so the easing does not scale with frame rate; a factor above 1
+            // overshoots because the lerp is unclamped.
+            transform.position = Vector3.LerpUnclamped(transform.position, targetPosition, Time.deltaTime * movingSpeed);
         }
         private void UpdateRotation()
         {
