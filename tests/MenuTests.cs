@@ -1,4 +1,4 @@
-// Jobs 22 and 23: the main menu and level selection.
+// The main menu and level selection.
 using System;
 using System.Linq;
 using Dordevel;

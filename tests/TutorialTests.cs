@@ -1,4 +1,4 @@
-// Job 24: the tutorial pages and their success conditions.
+// The tutorial pages and their success conditions.
 using System;
 using System.Linq;
 using Dordevel;

@@ -1,4 +1,4 @@
-// Jobs 25 to 30: out of area, camera, object pool, ocean, random motion and singletons.
+// Out of area, camera, object pool, ocean, random motion and singletons.
 using System.Collections.Generic;
 using System.Linq;
 using Dordevel;
