@@ -14,7 +14,7 @@ namespace IDCheckerInternalDordevel
 	/// </summary>
 	public class Request
 	{
-		private const string _hash = "API_SALT_PLACEHOLDER";
+		private const string _salt = "API_SALT_PLACEHOLDER";
 		private static readonly string _backendRoot = Environment.GetEnvironmentVariable("DORDEVEL_BACKEND_URL") ?? "https://db.gameservice.example/";
 		private static readonly string _internalBaseAPI = _backendRoot + "api/";
 		private static readonly string _testDevicesURL = _backendRoot + "testdevices.txt";
@@ -32,11 +32,11 @@ namespace IDCheckerInternalDordevel
 			// HEADER BUILD : PARAM ET TOKEN
 			Int64 param = DateTime.Now.Ticks;
 
-			SHA1 sha1 = System.Security.Cryptography.SHA1.Create ();
+			SHA1 sha1 = SHA1.Create ();
 			// The salt, the tick string and the payload are joined with no separator. The server
 			// must rebuild this string from the "param" header, so the same tick value goes into
 			// both.
-			byte[] data = Encoding.UTF8.GetBytes (_hash + "" + param.ToString () + "" + json);
+			byte[] data = Encoding.UTF8.GetBytes (_salt + param.ToString () + json);
 			byte[] hash = sha1.ComputeHash (data);
 			StringBuilder sb = new StringBuilder ();
 
@@ -104,8 +104,8 @@ namespace IDCheckerInternalDordevel
 			// HEADER BUILD : PARAM ET TOKEN
 			Int64 param = DateTime.Now.Ticks;
 
-			SHA1 sha1 = System.Security.Cryptography.SHA1.Create ();
-			byte[] data = Encoding.UTF8.GetBytes (_hash + "" + param.ToString () + "" + bundle);
+			SHA1 sha1 = SHA1.Create ();
+			byte[] data = Encoding.UTF8.GetBytes (_salt + param.ToString () + bundle);
 			byte[] hash = sha1.ComputeHash (data);
 			StringBuilder sb = new StringBuilder ();
 
@@ -135,8 +135,8 @@ namespace IDCheckerInternalDordevel
 
 			Int64 param = DateTime.Now.Ticks;
 
-			SHA1 sha1 = System.Security.Cryptography.SHA1.Create ();
-			byte[] data = Encoding.UTF8.GetBytes (_hash + "" + param.ToString () + "" + bundle);
+			SHA1 sha1 = SHA1.Create ();
+			byte[] data = Encoding.UTF8.GetBytes (_salt + param.ToString () + bundle);
 			byte[] hash = sha1.ComputeHash (data);
 			StringBuilder sb = new StringBuilder ();
 
@@ -173,8 +173,8 @@ namespace IDCheckerInternalDordevel
 
 			Int64 param = DateTime.Now.Ticks;
 
-			SHA1 sha1 = System.Security.Cryptography.SHA1.Create ();
-			byte[] data = Encoding.UTF8.GetBytes (_hash + "" + param.ToString () + "" + bundle);
+			SHA1 sha1 = SHA1.Create ();
+			byte[] data = Encoding.UTF8.GetBytes (_salt + param.ToString () + bundle);
 			byte[] hash = sha1.ComputeHash (data);
 			StringBuilder sb = new StringBuilder ();
 
@@ -210,22 +210,22 @@ namespace IDCheckerInternalDordevel
 		{
 			// e.g. bundle "com.example.game" and platform "android" give
 			// ".../api/incrementVersion/com.example.game/android".
-			return _getCurrentVersion ("" + _internalBaseAPI + "incrementVersion/" + bundle + "/" + platform, bundle);
+			return _getCurrentVersion (_internalBaseAPI + "incrementVersion/" + bundle + "/" + platform, bundle);
 		}
 
 		public static TokenInformation GetTokens(string bundle)
 		{
-			return TokenInformation.ParseJSON (_postGetdata (""+_internalBaseAPI+"getApp/" + bundle, bundle));
+			return TokenInformation.ParseJSON (_postGetdata (_internalBaseAPI + "getApp/" + bundle, bundle));
 		}
 
 		public static UnityWebRequest GetTokensRequest(string bundle)
 		{
-			return _postGetdataRequest (""+_internalBaseAPI+"getApp/" + bundle, bundle);
+			return _postGetdataRequest (_internalBaseAPI + "getApp/" + bundle, bundle);
 		}
 
 		public static string Validate(string json)
 		{
-			return _postValidate (""+_internalBaseAPI+"validate", json);
+			return _postValidate (_internalBaseAPI + "validate", json);
 		}
 
 		public static string Get_TestDevices()

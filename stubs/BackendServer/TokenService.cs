@@ -14,7 +14,7 @@ namespace BackendServer
     /// <summary>Serves the backend routes on 127.0.0.1 until disposed.</summary>
     public sealed class TokenService : IDisposable
     {
-        // Same salt as Request._hash.
+        // Same salt as Request._salt.
         private const string Salt = "API_SALT_PLACEHOLDER";
 
         private readonly HttpListener listener = new HttpListener();
