@@ -17,13 +17,13 @@ public class PolicyChecker : MonoBehaviour
 
 	private string GetPolicyUrl()
 	{
-		string text = Application.identifier.ToLower();
+		string identifier = Application.identifier.ToLower();
 		// Lowercased so the prefix match ignores case.
-		if (text.StartsWith("com.selrarel"))
+		if (identifier.StartsWith("com.selrarel"))
 		{
 			return "https://policy-one.example/privacy";
 		}
-		if (text.StartsWith("com.cytetix"))
+		if (identifier.StartsWith("com.cytetix"))
 		{
 			return "https://policy-two.example/privacy";
 		}
@@ -33,15 +33,15 @@ public class PolicyChecker : MonoBehaviour
 	private void Start()
 	{
 		// Only the component is destroyed, not its GameObject.
-		if ((bool)instance && instance != this)
+		if (instance != null && instance != this)
 		{
-			UnityEngine.Object.Destroy(this);
+			Destroy(this);
 			return;
 		}
 		CanShowPersonalizedAds = true;
 		instance = this;
 		// Kept across scene loads so the Java callback still finds this object by name.
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 		contestDialogClass = new AndroidJavaClass("com.dordevel.consent.gdpr.ContestDialog");
 		ShowDialog(forceAsk: false, delegate(bool res)
 		{
@@ -56,7 +56,7 @@ public class PolicyChecker : MonoBehaviour
 	public static bool IsEuUser()
 	{
 		AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-		return instance.contestDialogClass.CallStatic<bool>("isEuUser", new object[1] { activity });
+		return instance.contestDialogClass.CallStatic<bool>("isEuUser", activity);
 	}
 
 	public static void ShowDialog(bool forceAsk, Action<bool> onClose)
@@ -64,7 +64,7 @@ public class PolicyChecker : MonoBehaviour
 		instance.onClose = onClose;
 		AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
 		// Object name and method name let the Java side call OnPolicyCheckerClosed back.
-		instance.contestDialogClass.CallStatic("showDialog", new object[6]
+		instance.contestDialogClass.CallStatic("showDialog", new object[]
 		{
 			activity,
 			forceAsk,
