@@ -66,37 +66,36 @@ namespace Dordevel
                 return;
             }
             
-            DordevelButton buttonDataStruct = new DordevelButton();
-            // The starting value is always overwritten by TryGetValue.
-            object temp = "";
+            DordevelButton button = new DordevelButton();
+            object value;
             
-            if(dMetaData.TryGetValue("text", out temp))
+            if(dMetaData.TryGetValue("text", out value))
             {
-                buttonDataStruct.Text = (temp as string);
+                button.Text = value as string;
             }else{
                 Debug.LogError("ButtonText Parse Error");
                 return;
             }
             
-            if(dMetaData.TryGetValue("image", out temp))
+            if(dMetaData.TryGetValue("image", out value))
             {
                 Texture2D tmpTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 // Convert.FromBase64String throws on a null or malformed string, so a bad "image"
                 // value aborts this method with an exception.
-                byte[] imageBytes = System.Convert.FromBase64String((temp as string));
+                byte[] imageBytes = Convert.FromBase64String(value as string);
                 if (imageBytes != null && !tmpTexture.LoadImage(imageBytes))
                 {
                     Debug.LogError("ButtonImage Load Error");
                 }
-                buttonDataStruct.Texture = tmpTexture;
+                button.Texture = tmpTexture;
             }else{
                 Debug.LogError("ButtonImage Parse Error");
                 return;
             }
             
             // A click on the button is routed back to the SDK.
-            buttonDataStruct.Action = RunButtonAction;
-            _onButtonLoadedCallback?.Invoke(buttonDataStruct);
+            button.Action = RunButtonAction;
+            _onButtonLoadedCallback?.Invoke(button);
         }
         public void LoadButton(Action<DordevelButton> onButtonLoadedCallback)
         {

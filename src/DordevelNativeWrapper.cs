@@ -36,12 +36,12 @@ namespace Dordevel
                 if(_networkWrappers.ContainsKey(networksToLoad[i]))
                     continue;
                 
-                var dordevelNetworkWrapper = NetworksFactory.GetWrapperFor(networksToLoad[i]);
-                dordevelNetworkWrapper.GetNative().OnInitNative(); 
+                var wrapper = NetworksFactory.GetWrapperFor(networksToLoad[i]);
+                wrapper.GetNative().OnInitNative(); 
                 // Unsupported networks are never stored, so Show skips them, even though they stay
                 // in the queue.
-                if(dordevelNetworkWrapper.GetNative().IsSupported())
-                    _networkWrappers.Add(networksToLoad[i], dordevelNetworkWrapper);
+                if(wrapper.GetNative().IsSupported())
+                    _networkWrappers.Add(networksToLoad[i], wrapper);
             }
             _networksQueue = networksToLoad;
             _currentNetwork = 0;
@@ -62,11 +62,11 @@ namespace Dordevel
 
         public Action Show(Image icon, Text label)
         {
-            float timeChecker = Time.time;
+            float currentTime = Time.time;
             // Inside the interval the previous action is returned again, or null if nothing was
             // shown yet. With a rate of 20 and a last show at 100s, a call at 115s returns the
             // cached action.
-            if (timeChecker < _lastTimeShown + NativeMinimalShowRate)
+            if (currentTime < _lastTimeShown + NativeMinimalShowRate)
             {
                 return _lastReturnedAction;
             }
@@ -86,7 +86,7 @@ namespace Dordevel
                         {
                             Debug.Log("Show native: " + networkToUse);
                             _currentNetwork++;
-                            _lastTimeShown = timeChecker;
+                            _lastTimeShown = currentTime;
                             _lastReturnedAction = item.Value.GetNative().ShowNative(icon, label);
                             return _lastReturnedAction;
                         }

@@ -25,7 +25,7 @@ namespace Dordevel {
         /// Holds one loaded native ad; null means nothing is ready to show.
         /// </summary>
         private DordevelButton button = null;
-        private DordevelAds dordevelInterstitial = null;
+        private DordevelAds dordevelAds = null;
 
         /// <summary>
         /// Embedded base64 PNG logos at three sizes, picked in OnNativeLoaded by the scaled height
@@ -50,21 +50,21 @@ namespace Dordevel {
             // one by then.
             CacheAdObject();
             // Runs on every load call, so repeated loads subscribe the same delegate again.
-            dordevelInterstitial.OnAdClosed += onInterstitialAdClosed;
+            dordevelAds.OnAdClosed += onInterstitialAdClosed;
             Debug.Log(GetType().Name + " interstitial ads begin to load...");
         }
 
         bool INetworkInterstitial.IsInterstitialReady() {
             // Null-checks the cached component because it only exists after the first load.
-            return isInterstitialEnabled && dordevelInterstitial != null && dordevelInterstitial.isAdReady;
+            return isInterstitialEnabled && dordevelAds != null && dordevelAds.isAdReady;
         }
 
         void INetworkInterstitial.ShowInterstitial() {
             if (!isInterstitialEnabled) {
                 return;
             }
-            if (dordevelInterstitial != null && dordevelInterstitial.isAdReady) {
-                dordevelInterstitial.ShowAd();
+            if (dordevelAds != null && dordevelAds.isAdReady) {
+                dordevelAds.ShowAd();
             }
         }
 
@@ -83,7 +83,7 @@ namespace Dordevel {
 
             CacheAdObject();
             // The same cached component serves both interstitial and native loads.
-            dordevelInterstitial.LoadButton(OnNativeLoaded);
+            dordevelAds.LoadButton(OnNativeLoaded);
         }
 
         public bool IsSupported() {
@@ -121,12 +121,12 @@ namespace Dordevel {
         //------Native-Methods------
 
         private void CacheAdObject() {
-            if (dordevelInterstitial == null) {
-                dordevelInterstitial = UnityEngine.Object.FindObjectOfType<DordevelAds>();
-                dordevelInterstitial.Init(DordevelIDChecker.GetTokenByType(TokenType.Dordevel_Token));
+            if (dordevelAds == null) {
+                dordevelAds = UnityEngine.Object.FindObjectOfType<DordevelAds>();
+                dordevelAds.Init(DordevelIDChecker.GetTokenByType(TokenType.Dordevel_Token));
                 // The personalised-ads choice is applied right after Init, as DordevelAds drops
                 // calls made before it, and read only at this first lookup.
-                dordevelInterstitial.SetPersonalizedAds(DordevelLocator.getPlugin().CanShowPersonalizedAds);
+                dordevelAds.SetPersonalizedAds(DordevelLocator.getPlugin().CanShowPersonalizedAds);
             }
         }
 

@@ -6,14 +6,14 @@ namespace Dordevel {
     public static class NetworksFactory {
         static DummyNetwork instanceDummyNetwork;
         static AdmobNetwork instanceAdmobNetwork;
-        static DordevelNetwork instanceDordevelAds;
+        static DordevelNetwork instanceDordevelNetwork;
 
         public static NetworkSingleton GetWrapperFor(AdNetwork network) {
             switch (network) {
                 case AdNetwork.Admob:
                     return (instanceAdmobNetwork ?? (instanceAdmobNetwork = new AdmobNetwork()));
                 case AdNetwork.DordevelAds:
-                    return (instanceDordevelAds ?? (instanceDordevelAds = new DordevelNetwork()));
+                    return (instanceDordevelNetwork ?? (instanceDordevelNetwork = new DordevelNetwork()));
                 // UnityAds and unknown networks both get the dummy here, even though
                 // NetworkSettings assigns UnityAds a placement.
                 default: //none
