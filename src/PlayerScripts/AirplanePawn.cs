@@ -279,14 +279,13 @@ namespace Dordevel.PlayerScripts
             IsBrokenEvent?.Invoke(this);
         }
         /// <summary>
-        /// A true argument makes the body kinematic, which turns physics off, despite the parameter
-        /// name.
+        /// A true argument makes the body kinematic, which turns physics off.
         /// </summary>
-        public void DisableRigidbody(bool isEnabled)
+        public void DisableRigidbody(bool isDisabled)
         {
             if (rigidbody != null)
             {
-                rigidbody.isKinematic = isEnabled;
+                rigidbody.isKinematic = isDisabled;
             }
         }
 

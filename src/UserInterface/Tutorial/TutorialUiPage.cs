@@ -41,7 +41,7 @@ namespace Dordevel.UserInterface.Tutorial
             TutorialDone += TutorialDoneEventHandler;
             if (successCondition != null)
             {
-                successCondition.SuccessEvent += SuccessConditionJoystickSuccessedEventHandler;
+                successCondition.SuccessEvent += SuccessEventHandler;
                 successCondition.SetTargetEnabled(true);
             }
             // Reset on each enable, so a page can be shown and completed again.
@@ -60,7 +60,7 @@ namespace Dordevel.UserInterface.Tutorial
             TutorialDone -= TutorialDoneEventHandler;
             if (successCondition != null)
             {
-                successCondition.SuccessEvent -= SuccessConditionJoystickSuccessedEventHandler;
+                successCondition.SuccessEvent -= SuccessEventHandler;
                 // The condition target stays enabled only if the page closed as done.
                 successCondition.SetTargetEnabled(isDone);
             }
@@ -93,7 +93,7 @@ namespace Dordevel.UserInterface.Tutorial
             OnPageClosed?.Invoke();
         }
 
-        private void SuccessConditionJoystickSuccessedEventHandler(object sender)
+        private void SuccessEventHandler(object sender)
         {
             isDone = true;
             TutorialDone?.Invoke(this);
