@@ -139,15 +139,13 @@ namespace Dordevel
 		/// </summary>
 		public void CheckpointPassed(Checkpoint passedCheckpoint, int aTotalChekpoints)
 		{
-			// Checkpoint IDs are zero-based and are reported one-based: ID 0 gives cid 1.
-			var cp_id = passedCheckpoint.ID + 1;
-
 			Dictionary<string, object> eventParams = new Dictionary<string, object>();
 			eventParams.Add("id", SceneManager.GetActiveScene().name);
-			eventParams.Add("cid", cp_id);
+			// Checkpoint IDs are zero-based and are reported one-based: ID 0 gives cid 1.
+			eventParams.Add("cid", passedCheckpoint.ID + 1);
 			eventParams.Add("count", aTotalChekpoints);
 			// Uses the last frame only: a deltaTime of 0.02 s reports 50.
-			eventParams.Add("fps", (1.0f / Time.deltaTime));
+			eventParams.Add("fps", 1.0f / Time.deltaTime);
 			eventParams.Add("ctype", passedCheckpoint.Type.ToString());
 
 			Amplitude.Instance.logEvent("level_checkpoint", eventParams);

@@ -31,21 +31,17 @@ namespace Dordevel.UserInterface.Helpers
 
         private void Reset()
         {
-            GameObject gameObject = default;
-
             if (backgroundImage == null)
             {
                 // The Checkmark is looked up only under the Background child, and only when the
                 // Background was found.
-                if (transform.Find("Background") is Transform findingResult)
+                if (transform.Find("Background") is Transform backgroundTransform)
                 {
-                    gameObject = findingResult.gameObject;
-                    backgroundImage = gameObject.GetComponent<Image>();
+                    backgroundImage = backgroundTransform.GetComponent<Image>();
 
-                    if (checkmarkImage == null && gameObject.transform.Find("Checkmark") is Transform find)
+                    if (checkmarkImage == null && backgroundTransform.Find("Checkmark") is Transform checkmarkTransform)
                     {
-                        GameObject checkmarkGameObject = find.gameObject;
-                        checkmarkImage = checkmarkGameObject.GetComponent<Image>();
+                        checkmarkImage = checkmarkTransform.GetComponent<Image>();
                     }
 
                     return;

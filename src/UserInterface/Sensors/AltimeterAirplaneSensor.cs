@@ -42,7 +42,7 @@ namespace Dordevel.UserInterface.Sensors
 			}
 
 			// LateUpdate reads the height after the airplane has moved this frame.
-			airplanePositionY = airplaneTransform.transform.position.y;
+			airplanePositionY = airplaneTransform.position.y;
 
 			// 50 units per 100 world height: at y = 400 the scale sits at 200.
 			currentLocalPositionY = scaleStep * airplanePositionY / 100;
