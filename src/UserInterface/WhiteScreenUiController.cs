@@ -96,8 +96,7 @@ namespace Dordevel.UserInterface
         private void UpdateTargetAlpha(object aSender, int aNewValue)
         {
             // Fraction of the countdown already used: with SecondsToReturn 5 and aNewValue 2 this
-            // gives 0.6. If SecondsToReturn is an int, the division truncates to 0 until the
-            // countdown ends.
+            // gives 0.6.
             targetAlpha = (playableArea.SecondsToReturn - aNewValue) / playableArea.SecondsToReturn;
         }
 
