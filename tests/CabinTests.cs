@@ -50,15 +50,15 @@ public class CabinTests : EngineTest
     public void ControlInsertedIntoAShownSocketForwardsItsChangesAndAClearedSocketReadsEmpty()
     {
         var l = Level.Build(cabin: true);
-        var sliders = l.Thrust.transform.parent.GetComponent<SliderSocket>();
-        var toggles = l.Engine.transform.parent.GetComponent<ToggleSocket>();
+        var sliderSocket = l.Thrust.transform.parent.GetComponent<SliderSocket>();
+        var toggleSocket = l.Engine.transform.parent.GetComponent<ToggleSocket>();
         int changes = 0;
-        sliders.ValueChanged += (sender, value) => changes++;
-        toggles.ValueChanged += (sender, value) => changes++;
+        sliderSocket.ValueChanged += (sender, value) => changes++;
+        toggleSocket.ValueChanged += (sender, value) => changes++;
         var slider = new GameObject("NewSlider", typeof(RectTransform), typeof(Slider)).GetComponent<Slider>();
         var toggle = new GameObject("NewToggle", typeof(RectTransform), typeof(Toggle)).GetComponent<Toggle>();
-        sliders.Insert(slider.gameObject);
-        toggles.Insert(toggle.gameObject);
+        sliderSocket.Insert(slider.gameObject);
+        toggleSocket.Insert(toggle.gameObject);
         slider.value = 0.5f;
         toggle.isOn = true;
         Assert.Equal(2, changes);
@@ -66,9 +66,9 @@ public class CabinTests : EngineTest
         l.Thrust.value = 0.5f;
         l.Engine.isOn = true;
         Assert.Equal(2, changes);
-        toggles.Clear();
-        Assert.True(toggles.IsEmpty);
-        Assert.False(toggles.Value);
+        toggleSocket.Clear();
+        Assert.True(toggleSocket.IsEmpty);
+        Assert.False(toggleSocket.Value);
     }
 
     [Theory]
